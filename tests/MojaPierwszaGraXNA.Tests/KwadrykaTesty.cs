@@ -1,0 +1,74 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace MojaPierwszaGraXNA.Tests
+{
+    public class KwadrykaTesty
+    {
+        // Rysuje do tekstury 64 x 64, na którą rzut równoległy kładzie kwadrat -1..1 płaszczyzny XY
+        static void NaUrzadzeniu(Action<GraphicsDevice, BasicEffect, Func<Action, Func<float, float, bool>>> test)
+        {
+            Uruchomienie.Uruchom(1, rysuj: (gra, k) =>
+            {
+                GraphicsDevice gd = gra.GraphicsDevice;
+                using RenderTarget2D cel = new RenderTarget2D(gd, 64, 64);
+                using BasicEffect efekt = new BasicEffect(gd) { Projection = Matrix.CreateOrthographicOffCenter(-1, 1, -1, 1, -1, 1) };
+                test(gd, efekt, rysowanie =>
+                {
+                    gd.SetRenderTarget(cel);
+                    gd.Clear(Color.Transparent);
+                    rysowanie();
+                    gd.SetRenderTarget(null);
+                    Color[] piksele = new Color[64 * 64];
+                    cel.GetData(piksele);
+                    return (x, y) => piksele[(int)((1 - y) * 32) * 64 + (int)((x + 1) * 32)].A > 0;
+                });
+            });
+        }
+
+        [Fact]
+        public void BudowniczowieDajaTypPasmaIWerteksy()
+        {
+            NaUrzadzeniu((gd, efekt, narysuj) =>
+            {
+                foreach (var (kwadryka, typ, pasma, sekcje) in new[]
+                {
+                    (Kwadryka.StworzScietyStozek(gd, 0.5f, 0.25f, 1, 10, Color.White), TypKwadryki.ScietyStozek, 1, 10),
+                    (Kwadryka.StworzWalec(gd, 0.5f, 1, 11, Color.White), TypKwadryki.Walec, 1, 11),
+                    (Kwadryka.StworzStozek(gd, 0.5f, 1, 12, Color.White), TypKwadryki.Stozek, 1, 12),
+                    (Kwadryka.StworzDysk(gd, 0.25f, 0.75f, 40, Color.White), TypKwadryki.Dysk, 1, 40),
+                    (Kwadryka.StworzKolo(gd, 0.5f, 14, Color.White), TypKwadryki.Kolo, 1, 14),
+                    (Kwadryka.StworzSfere(gd, 0.5f, 20, 15, Color.White), TypKwadryki.Sfera, 15, 20),
+                })
+                {
+                    Assert.Equal(typ, kwadryka.TypKwadryki);
+                    Assert.Equal(pasma, kwadryka.IloscPasm);
+                    Assert.Equal(pasma * 2 * sekcje, kwadryka.BuforWerteksow.VertexCount);
+                }
+                var dysk = narysuj(() => Kwadryka.StworzDysk(gd, 0.25f, 0.75f, 40, Color.White).Rysuj(efekt));
+                Assert.True(dysk(0.5f, 0) && dysk(0, -0.5f) && !dysk(0.9f, 0));
+                for (float x = -0.2f; x <= 0.2f; x += 0.03f)
+                    for (float y = -0.2f; y <= 0.2f; y += 0.03f)
+                        Assert.False(x * x + y * y < 0.04f && dysk(x, y)); // Otwór dysku
+                var sfera = narysuj(() => Kwadryka.StworzSfere(gd, 0.5f, 20, 15, Color.White).Rysuj(efekt));
+                Assert.True(sfera(0, 0) && sfera(0.4f, 0) && !sfera(0.6f, 0));
+            });
+        }
+
+        [Fact]
+        public void LampaRysujeSiePrzezEfektWywolujacego()
+        {
+            NaUrzadzeniu((gd, efekt, narysuj) =>
+            {
+                Matrix swiat = Matrix.CreateScale(0.5f);
+                efekt.World = swiat;
+                var lampa = narysuj(() => new Lampa(gd).Rysuj(efekt));
+                Assert.True(lampa(0, -0.125f) && lampa(0.15f, 0.1f) && !lampa(0.5f, 0.5f)); // Zbiornik, abażur, tło
+                Assert.Equal(swiat, efekt.World);
+                Assert.Same(BlendState.NonPremultiplied, gd.BlendState);
+            });
+        }
+    }
+}
