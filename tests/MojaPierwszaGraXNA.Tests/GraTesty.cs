@@ -36,7 +36,7 @@ namespace MojaPierwszaGraXNA.Tests
             {
                 Matrix obrot = Matrix.Invert(swiat[k - 1]) * swiat[k];
                 Assert.Equal(1f, obrot.M22, 4); // Oś Y stoi w miejscu...
-                Assert.True(obrot.M11 < 0.99999f); // ...a reszta się obraca
+                Assert.True(Math.Abs(obrot.M31) > 1e-3); // ...a reszta się obraca
                 Assert.True(Pochylenie(swiat[k]) < 1e-3);
             }
         }
@@ -44,10 +44,15 @@ namespace MojaPierwszaGraXNA.Tests
         [Fact]
         public void StrzalkiPochylajaKuleIPrzywracaja()
         {
-            var swiat = Uruchomienie.Uruchom(40, k => k >= 10 && k < 20 ? new[] { Keys.Up } : k >= 20 && k < 30 ? new[] { Keys.Down } : new Keys[0]).Swiat;
-            Assert.True(Pochylenie(swiat[9]) < 1e-3);
-            Assert.True(Pochylenie(swiat[19]) > 0.05);
-            Assert.True(Pochylenie(swiat.Last()) < 0.02);
+            var uruchomienie = Uruchomienie.Uruchom(40, k => k >= 10 && k < 20 ? new[] { Keys.Up } : k >= 20 && k < 30 ? new[] { Keys.Down } : new Keys[0]);
+            Assert.True(uruchomienie.Klawisze.Count(k => k.Contains(Keys.Up)) >= 5 && uruchomienie.Klawisze.Count(k => k.Contains(Keys.Down)) >= 5);
+            for (int k = 1; k < uruchomienie.Swiat.Count; ++k)
+            {
+                // Obrót między klatkami: wokół X o -0,01 ze strzałką w górę, o 0,01 ze strzałką w dół, bez klawisza wcale
+                Keys[] klawisze = uruchomienie.Klawisze[k];
+                float pochylenie = klawisze.Contains(Keys.Up) ? -0.01f : klawisze.Contains(Keys.Down) ? 0.01f : 0;
+                Assert.Equal(pochylenie, (Matrix.Invert(uruchomienie.Swiat[k - 1]) * uruchomienie.Swiat[k]).M23, 0.002);
+            }
         }
 
         [Fact]

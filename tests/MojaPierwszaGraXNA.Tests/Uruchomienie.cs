@@ -15,12 +15,13 @@ namespace MojaPierwszaGraXNA.Tests
     /// <summary>
     /// Runs Game1 through Run() for a number of drawn frames. klawisze(k) are the keys held in update k
     /// (from 1), sent as real SDL key events; rysuj(gra, k) is called in draw k, after Game1 has drawn.
-    /// Records World and IsFullScreen after every update.
+    /// Records World, IsFullScreen and the keys held after every update.
     /// </summary>
     class Uruchomienie : DrawableGameComponent
     {
         public readonly List<Matrix> Swiat = new List<Matrix>();
         public readonly List<bool> PelnyEkran = new List<bool>();
+        public readonly List<Keys[]> Klawisze = new List<Keys[]>();
         readonly int klatki;
         readonly Func<int, Keys[]> klawisze;
         readonly Action<Game1, int> rysuj;
@@ -54,6 +55,7 @@ namespace MojaPierwszaGraXNA.Tests
         public override void Update(GameTime gameTime)
         {
             Swiat.Add(Game.Content.Load<Effect>("phong").Parameters["World"].GetValueMatrix());
+            Klawisze.Add(Keyboard.GetState().GetPressedKeys());
             PelnyEkran.Add(((GraphicsDeviceManager)Game.Services.GetService(typeof(IGraphicsDeviceManager))).IsFullScreen);
             Keys[] teraz = klawisze(Swiat.Count - 1), potem = klawisze(Swiat.Count);
             foreach (Keys klawisz in potem.Except(teraz))
