@@ -33,27 +33,28 @@ namespace MojaPierwszaGraXNA.Tests
         {
             NaUrzadzeniu((gd, efekt, narysuj) =>
             {
+                Kwadryka dysk = Kwadryka.StworzDysk(gd, 0.25f, 0.75f, 40, Color.White), sfera = Kwadryka.StworzSfere(gd, 0.5f, 20, 15, Color.White);
                 foreach (var (kwadryka, typ, pasma, sekcje) in new[]
                 {
                     (Kwadryka.StworzScietyStozek(gd, 0.5f, 0.25f, 1, 10, Color.White), TypKwadryki.ScietyStozek, 1, 10),
                     (Kwadryka.StworzWalec(gd, 0.5f, 1, 11, Color.White), TypKwadryki.Walec, 1, 11),
                     (Kwadryka.StworzStozek(gd, 0.5f, 1, 12, Color.White), TypKwadryki.Stozek, 1, 12),
-                    (Kwadryka.StworzDysk(gd, 0.25f, 0.75f, 40, Color.White), TypKwadryki.Dysk, 1, 40),
+                    (dysk, TypKwadryki.Dysk, 1, 40),
                     (Kwadryka.StworzKolo(gd, 0.5f, 14, Color.White), TypKwadryki.Kolo, 1, 14),
-                    (Kwadryka.StworzSfere(gd, 0.5f, 20, 15, Color.White), TypKwadryki.Sfera, 15, 20),
+                    (sfera, TypKwadryki.Sfera, 15, 20),
                 })
                 {
                     Assert.Equal(typ, kwadryka.TypKwadryki);
                     Assert.Equal(pasma, kwadryka.IloscPasm);
                     Assert.Equal(pasma * 2 * sekcje, kwadryka.BuforWerteksow.VertexCount);
                 }
-                var dysk = narysuj(() => Kwadryka.StworzDysk(gd, 0.25f, 0.75f, 40, Color.White).Rysuj(efekt));
-                Assert.True(dysk(0.5f, 0) && dysk(0, -0.5f) && !dysk(0.9f, 0));
+                var pokrytyDysk = narysuj(() => dysk.Rysuj(efekt));
+                Assert.True(pokrytyDysk(0.5f, 0) && pokrytyDysk(0, -0.5f) && !pokrytyDysk(0.9f, 0));
                 for (float x = -0.2f; x <= 0.2f; x += 0.03f)
                     for (float y = -0.2f; y <= 0.2f; y += 0.03f)
-                        Assert.False(x * x + y * y < 0.04f && dysk(x, y)); // Otwór dysku
-                var sfera = narysuj(() => Kwadryka.StworzSfere(gd, 0.5f, 20, 15, Color.White).Rysuj(efekt));
-                Assert.True(sfera(0, 0) && sfera(0.4f, 0) && !sfera(0.6f, 0));
+                        Assert.False(x * x + y * y < 0.04f && pokrytyDysk(x, y)); // Otwór dysku
+                var pokrytaSfera = narysuj(() => sfera.Rysuj(efekt));
+                Assert.True(pokrytaSfera(0, 0) && pokrytaSfera(0.4f, 0) && !pokrytaSfera(0.6f, 0));
             });
         }
 
