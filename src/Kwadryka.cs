@@ -172,7 +172,7 @@ namespace MojaPierwszaGraXNA
                     // Bands are drawn one call each because they are not joined by degenerate
                     // triangles. A single strip over the whole buffer would bridge the last vertex
                     // of one band to the first of the next.
-                    gd.DrawPrimitives(PrimitiveType.TriangleStrip, przebieg * iloscTrojkatowWPasmie, IloscTrojkatowWPasmie);
+                    gd.DrawPrimitives(PrimitiveType.TriangleStrip, przebieg * iloscTrojkatowWPasmie, IloscTrojkatowWPasmie - 2);
                 }
             }
         }

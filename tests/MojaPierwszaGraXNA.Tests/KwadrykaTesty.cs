@@ -55,6 +55,16 @@ namespace MojaPierwszaGraXNA.Tests
                         Assert.False(x * x + y * y < 0.04f && pokrytyDysk(x, y)); // Otwór dysku
                 var pokrytaSfera = narysuj(() => sfera.Rysuj(efekt));
                 Assert.True(pokrytaSfera(0, 0) && pokrytaSfera(0.4f, 0) && !pokrytaSfera(0.6f, 0));
+                // Obrócona jak w Game1 sfera zwraca ku obserwatorowi południk, na którym kończą się pasma. Alfa zaczyna od nieco
+                // ponad dwóch rysowań, a każde ją zmniejsza: bez trójkątów między pasmami ani spoza bufora żaden piksel nie
+                // schodzi do zera, bo rysuje się najwyżej dwa razy, przodem i tyłem
+                Kwadryka gruba = Kwadryka.StworzSfere(gd, 0.9f, 5, 4, Color.White);
+                efekt.World = Matrix.CreateRotationX(-MathHelper.PiOver2);
+                efekt.Alpha = 0.25f;
+                gd.BlendState = new BlendState { AlphaBlendFunction = BlendFunction.ReverseSubtract, AlphaSourceBlend = Blend.One, AlphaDestinationBlend = Blend.One };
+                var najwyzejDwa = narysuj(() => { gd.Clear(new Color(0, 0, 0, 129)); gruba.Rysuj(efekt); });
+                for (int i = 0; i < 64 * 64; ++i)
+                    Assert.True(najwyzejDwa((i % 64 + 0.5f) / 32 - 1, 1 - (i / 64 + 0.5f) / 32));
             });
         }
 
