@@ -8,14 +8,14 @@ namespace MojaPierwszaGraXNA
     enum TypKwadryki { ScietyStozek, Walec, Stozek, Dysk, Kolo, Sfera };
     /// <summary>
     /// A surface of revolution about Z, stored as bands of triangle strips in one vertex buffer.
-    /// Each band holds iloscTrojkatowWPasmie vertices, one band after another.
+    /// Each band holds iloscWerteksowWPasmie vertices, one band after another.
     /// </summary>
     class Kwadryka
     {
         TypKwadryki typKwadryki;
         VertexBuffer buforWerteksow = null;
         GraphicsDevice gd;
-        int iloscTrojkatowWPasmie;
+        int iloscWerteksowWPasmie;
         int iloscPasm = 1;
         // Definiowanie płata i wektorów normalnych
         static VertexPositionNormalTexture[] BudujTabliceWerteksowScietegoStozka(float promienDolny, float promienGorny, float polozeniePodstawy, float wysokosc, int iloscSekcji, Color kolor)
@@ -61,9 +61,8 @@ namespace MojaPierwszaGraXNA
             // Inicjalizacja buforu werteksów
             Kwadryka kwadryka = new Kwadryka();
             kwadryka.gd = gd;
-            // This equals the vertex count of one band, and Rysuj also uses it as the offset
-            // between bands.
-            kwadryka.iloscTrojkatowWPasmie = 2 * iloscSekcji;
+            // Rysuj also uses it as the offset between bands.
+            kwadryka.iloscWerteksowWPasmie = 2 * iloscSekcji;
             // Określenie tablicy wierzchołków
             VertexPositionNormalTexture[] wierzcholki = BudujTabliceWerteksowScietegoStozka(promienDolny, promienGorny, polozeniePodstawy, wysokosc, iloscSekcji, kolor);
             // Ustawienie wierzchołków w buforze wierzchołków
@@ -109,9 +108,9 @@ namespace MojaPierwszaGraXNA
             Kwadryka kwadryka = new Kwadryka();
             kwadryka.gd = gd;
             kwadryka.typKwadryki = TypKwadryki.Sfera;
-            kwadryka.iloscTrojkatowWPasmie = 2 * iloscSekcjiNaRownoleznikach;
+            kwadryka.iloscWerteksowWPasmie = 2 * iloscSekcjiNaRownoleznikach;
             kwadryka.iloscPasm = iloscSekcjiNaPoludnikach;
-            List<VertexPositionNormalTexture> wierzcholki = new List<VertexPositionNormalTexture>(kwadryka.iloscPasm * kwadryka.iloscTrojkatowWPasmie * 2);
+            List<VertexPositionNormalTexture> wierzcholki = new List<VertexPositionNormalTexture>(kwadryka.iloscPasm * kwadryka.iloscWerteksowWPasmie * 2);
             // Colatitude step from the north pole (λ = 0, z = promien) to the south pole (λ = π).
             // 100 bands give 1.8° each.
             double fi0 = Math.PI / iloscSekcjiNaPoludnikach;
@@ -159,7 +158,7 @@ namespace MojaPierwszaGraXNA
         }
         public TypKwadryki TypKwadryki { get { return typKwadryki; } }
         public VertexBuffer BuforWerteksow { get { return buforWerteksow; } }
-        public int IloscTrojkatowWPasmie { get { return iloscTrojkatowWPasmie; } }
+        public int IloscWerteksowWPasmie { get { return iloscWerteksowWPasmie; } }
         public int IloscPasm { get { return iloscPasm; } }
         public void Rysuj(Effect efekt)
         {
@@ -172,7 +171,7 @@ namespace MojaPierwszaGraXNA
                     // Bands are drawn one call each because they are not joined by degenerate
                     // triangles. A single strip over the whole buffer would bridge the last vertex
                     // of one band to the first of the next.
-                    gd.DrawPrimitives(PrimitiveType.TriangleStrip, przebieg * iloscTrojkatowWPasmie, IloscTrojkatowWPasmie - 2);
+                    gd.DrawPrimitives(PrimitiveType.TriangleStrip, przebieg * iloscWerteksowWPasmie, IloscWerteksowWPasmie - 2);
                 }
             }
         }
