@@ -33,9 +33,9 @@ namespace MojaPierwszaGraXNA
             for (int i = 0; i < iloscSekcji; ++i)
             {
                 float fi = i * deltaFi;
-                Vector3 jednostkowaNajInd = new Vector3((float)Math.Cos(fi), (float)Math.Sin(fi), 0);
-                wierzcholki[2 * i].Position = promienDolny * jednostkowaNajInd + polozeniePodstawy * Vector3.UnitZ; // Wierzchołek dolny
-                wierzcholki[2 * i + 1].Position = promienGorny * jednostkowaNajInd + (polozeniePodstawy + wysokosc) * Vector3.UnitZ; // Wierzchołek górny
+                Vector3 wersorPromienia = new Vector3((float)Math.Cos(fi), (float)Math.Sin(fi), 0);
+                wierzcholki[2 * i].Position = promienDolny * wersorPromienia + polozeniePodstawy * Vector3.UnitZ; // Wierzchołek dolny
+                wierzcholki[2 * i + 1].Position = promienGorny * wersorPromienia + (polozeniePodstawy + wysokosc) * Vector3.UnitZ; // Wierzchołek górny
 
                 // Wektor normalny
                 float przyprostokatna = (promienDolny - promienGorny); // Przyprostokątna pobocznicy stożka (BC)
@@ -44,9 +44,9 @@ namespace MojaPierwszaGraXNA
                 // of (cosφ/√2, sinφ/√2, 1/√2). Equal radii give a horizontal normal. Zero height
                 // gives (0, 0, ±1) by the sign of promienDolny - promienGorny, and zero height
                 // with equal radii divides 0 by 0.
-                float skladoweZplaszczyzna = przyprostokatna / przeciwprostokatna;
-                float skladoweWzdluzOsiZ = wysokosc / przeciwprostokatna;
-                Vector3 normalna = new Vector3((float)Math.Cos(fi) * skladoweWzdluzOsiZ, (float)Math.Sin(fi) * skladoweWzdluzOsiZ, skladoweZplaszczyzna);
+                float skladowaOsiowa = przyprostokatna / przeciwprostokatna;
+                float skladowaPromieniowa = wysokosc / przeciwprostokatna;
+                Vector3 normalna = new Vector3((float)Math.Cos(fi) * skladowaPromieniowa, (float)Math.Sin(fi) * skladowaPromieniowa, skladowaOsiowa);
                 wierzcholki[2 * i].Normal = normalna;
                 wierzcholki[2 * i + 1].Normal = normalna;
                 // v = 1 on the lower ring and 0 on the upper; u runs from 0 to 1 around.
@@ -113,11 +113,11 @@ namespace MojaPierwszaGraXNA
             List<VertexPositionNormalTexture> wierzcholki = new List<VertexPositionNormalTexture>(kwadryka.iloscPasm * kwadryka.iloscWerteksowWPasmie * 2);
             // Colatitude step from the north pole (λ = 0, z = promien) to the south pole (λ = π).
             // 100 bands give 1.8° each.
-            double fi0 = Math.PI / iloscSekcjiNaPoludnikach;
+            double deltaLambda = Math.PI / iloscSekcjiNaPoludnikach;
             for (int i = 0; i < iloscSekcjiNaPoludnikach; ++i)
             {
-                double lambda = i * fi0;
-                double lambda1 = (i + 1) * fi0;
+                double lambda = i * deltaLambda;
+                double lambda1 = (i + 1) * deltaLambda;
                 float z0 = (float)(promien * Math.Cos(lambda));
                 float z1 = (float)(promien * Math.Cos(lambda1));
                 float pr0 = (float)(promien * Math.Sin(lambda));
