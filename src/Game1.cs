@@ -50,7 +50,7 @@ namespace MojaPierwszaGraXNA
                     Vector3.Up); // Wektor w górę
             // The sphere is built with its poles on Z, and -π/2 about X turns that axis to point
             // up (+Y).
-            World = Matrix.CreateRotationX(-(float)Math.PI / 2);
+            World = Matrix.CreateRotationX(-MathHelper.PiOver2);
 
             base.Initialize();
         }
@@ -72,9 +72,9 @@ namespace MojaPierwszaGraXNA
             efekt.Parameters["Cd"].SetValue(new Vector4(0.75f, 0.75f, 0.75f, 1f));
             efekt.Parameters["Cd"].SetValue(new Vector4(1f, 1f, 1f, 1f));
             efekt.Parameters["Tekstura"].SetValue(
-                (Texture)Content.Load<Texture2D>("mapa_kolorow (tekstura)"));
+                Content.Load<Texture2D>("mapa_kolorow (tekstura)"));
             efekt.Parameters["Tekstura2"].SetValue(
-                (Texture)Content.Load<Texture2D>("mapa_rozblysku"));
+                Content.Load<Texture2D>("mapa_rozblysku"));
         }
 
         protected override void UnloadContent()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 namespace MojaPierwszaGraXNA
@@ -137,13 +136,12 @@ namespace MojaPierwszaGraXNA
                     tablicaWerteksowPasma[2 * j + 1].Normal.Y = (float)(Math.Sin(beta) * Math.Sin(lambda));
                     tablicaWerteksowPasma[2 * j + 1].Normal.Z = (float)(Math.Cos(lambda));
                 }
-                deltaBeta = 2 * Math.PI / (iloscSekcjiNaRownoleznikach - 1);
                 for (int j = 0; j < iloscSekcjiNaRownoleznikach; ++j)
                 {
                     double beta = j * deltaBeta;
                     // v = λ/π, so v = 0 at the north pole and 1 at the south.
-                    tablicaWerteksowPasma[2 * j].TextureCoordinate = new Vector2((float)beta / (2 * (float)Math.PI), (float)lambda1 / ((float)Math.PI));
-                    tablicaWerteksowPasma[2 * j + 1].TextureCoordinate = new Vector2((float)beta / (2 * (float)Math.PI), (float)lambda / ((float)Math.PI));
+                    tablicaWerteksowPasma[2 * j].TextureCoordinate = new Vector2((float)beta / MathHelper.TwoPi, (float)lambda1 / MathHelper.Pi);
+                    tablicaWerteksowPasma[2 * j + 1].TextureCoordinate = new Vector2((float)beta / MathHelper.TwoPi, (float)lambda / MathHelper.Pi);
                 }
                 wierzcholki.AddRange(tablicaWerteksowPasma); // Dodanie tablicy aktualnego pasma na listę wierzchołków
             }
@@ -153,7 +151,7 @@ namespace MojaPierwszaGraXNA
         private void ZbudujBuforWerteksow(VertexPositionNormalTexture[] tablicaWerteksow)
         {
             // With WriteOnly, the data cannot be read back from the buffer.
-            buforWerteksow = new VertexBuffer(gd, VertexPositionNormalTexture.VertexDeclaration, tablicaWerteksow.Count(), BufferUsage.WriteOnly);
+            buforWerteksow = new VertexBuffer(gd, VertexPositionNormalTexture.VertexDeclaration, tablicaWerteksow.Length, BufferUsage.WriteOnly);
             buforWerteksow.SetData<VertexPositionNormalTexture>(tablicaWerteksow);
         }
         public TypKwadryki TypKwadryki { get { return typKwadryki; } }

@@ -31,7 +31,7 @@ namespace MojaPierwszaGraXNA
             zbiornik.Rysuj(efekt);
             // -π/2 about X stands the Z-built shapes upright along Y.
             efekt.World = oryginalnaMacierz *
-                Matrix.CreateRotationX(-(float)Math.PI / 2) *
+                Matrix.CreateRotationX(-MathHelper.PiOver2) *
                 Matrix.CreateTranslation(0, 0.15f, 0);
             podstawkaZarowki.Rysuj(efekt);
             // The bulb centre is at y = 0.3: the holder's 0.15 offset plus 0.15.
@@ -40,7 +40,7 @@ namespace MojaPierwszaGraXNA
             // The translucent shade (alpha 230) is drawn last so the parts already drawn show
             // through it. This blend state stays set after return.
             gd.BlendState = BlendState.NonPremultiplied; // Włączenie mieszania koloru obiektu i tła ekranu
-            efekt.World = oryginalnaMacierz * Matrix.CreateRotationX(-(float)Math.PI / 2);
+            efekt.World = oryginalnaMacierz * Matrix.CreateRotationX(-MathHelper.PiOver2);
             abazurBok.Rysuj(efekt);
             // The lid sits at the shade's height, 0.55, and its outer radius of 0.25 matches the
             // shade's top.
